@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using ZendaRa.StrategyGameKit;
-using ZendaRa.Control;
 using DG.Tweening;
 
 

@@ -1,0 +1,9 @@
+namespace ZendaRa.StrategyGameKit
+{
+    /// <summary>The side a unit fights on.</summary>
+    public enum CharacterType
+    {
+        Player,
+        Opponent
+    }
+}
