@@ -92,7 +92,7 @@ namespace UnityPlayer
             }
         }
 
-        public static void Execute(string line, TextWriter output)
+        private static void Execute(string line, TextWriter output)
         {
             string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#"))
@@ -153,7 +153,7 @@ namespace UnityPlayer
             return target;
         }
 
-        public static bool Press(string path, TextWriter output)
+        private static bool Press(string path, TextWriter output)
         {
             GameObject target = Target(path, output);
             if (target == null)
@@ -164,10 +164,9 @@ namespace UnityPlayer
             Vector3 at = target.transform.position;
             Input.mousePosition = at;
             Input.held[0] = true;
-            Input.down[0] = true;
             pointerEvents.Enqueue(() =>
             {
-                pointer = new PointerEventData(EventSystem.current) { position = at, pressPosition = at };
+                pointer = new PointerEventData(EventSystem.current) { position = at };
                 dragging = false;
                 if (EventSystem.current != null)
                 {
@@ -176,14 +175,12 @@ namespace UnityPlayer
                 pressed = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, h => h.OnPointerDown(pointer));
                 clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
                 dragHandler = ExecuteEvents.GetEventHandler<IDragHandler>(target);
-                pointer.pointerPress = pressed ?? clickHandler;
-                pointer.pointerDrag = dragHandler;
             });
             Frame();
             return true;
         }
 
-        public static void Release()
+        private static void Release()
         {
             Input.held[0] = false;
             Input.up[0] = true;
@@ -198,11 +195,7 @@ namespace UnityPlayer
                 {
                     ExecuteEvents.Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(pointer));
                 }
-                if (dragging)
-                {
-                    ExecuteEvents.Execute<IEndDragHandler>(dragHandler, h => h.OnEndDrag(pointer));
-                }
-                else if (clickHandler != null)
+                if (!dragging && clickHandler != null)
                 {
                     ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(pointer));
                 }
@@ -213,7 +206,7 @@ namespace UnityPlayer
             Frame();
         }
 
-        public static void Drag(string fromPath, string toPath, TextWriter output)
+        private static void Drag(string fromPath, string toPath, TextWriter output)
         {
             GameObject to = Target(toPath, output);
             if (to == null || !Press(fromPath, output))
@@ -233,14 +226,8 @@ namespace UnityPlayer
                     {
                         return;
                     }
-                    pointer.delta = (Vector2)at - pointer.position;
                     pointer.position = at;
-                    if (!dragging)
-                    {
-                        dragging = true;
-                        pointer.dragging = true;
-                        ExecuteEvents.Execute<IBeginDragHandler>(dragHandler, h => h.OnBeginDrag(pointer));
-                    }
+                    dragging = true;
                     ExecuteEvents.Execute<IDragHandler>(dragHandler, h => h.OnDrag(pointer));
                 });
                 Frame();
@@ -253,7 +240,7 @@ namespace UnityPlayer
         /// text, image (sprite, size, "off" when disabled, "clear" when transparent), a raised
         /// canvas layer, the skeleton animation, its position and scale.
         /// </summary>
-        public static void PrintScreen(TextWriter output)
+        private static void PrintScreen(TextWriter output)
         {
             output.WriteLine("scene " + SceneManager.GetActiveScene().name);
             var sources = Engine.AllLiveObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<AudioSource>()).ToList();

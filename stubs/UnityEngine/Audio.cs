@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
 
         public bool isPlaying { get; private set; }
 

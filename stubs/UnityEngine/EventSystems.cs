@@ -9,13 +9,10 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public class EventSystem : UIBehaviour
@@ -40,21 +37,11 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public bool dragging { get; set; }
     }
 
     /// <summary>Sends an event to the first object, from the target up, that handles it.</summary>

@@ -5,17 +5,11 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>Each listener in the order it was added; one that throws does not stop the rest.</summary>
         public void Invoke()

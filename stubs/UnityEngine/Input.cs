@@ -4,12 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
         internal static readonly bool[] held = new bool[3];
-        internal static readonly bool[] down = new bool[3];
         internal static readonly bool[] up = new bool[3];
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
@@ -19,7 +18,6 @@ namespace UnityEngine
         public static int touchCount => 0;
 
         public static bool GetMouseButton(int button) => held[button];
-        public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
@@ -28,7 +26,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < 3; i++)
             {
-                down[i] = false;
                 up[i] = false;
             }
             keysDown.Clear();
@@ -37,8 +34,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
-
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
         {

@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero => new Vector2(0f, 0f);
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -108,7 +107,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
@@ -122,11 +120,8 @@ namespace UnityEngine
     {
         public static float Abs(float f) => Math.Abs(f);
         public static float Clamp01(float f) => f < 0f ? 0f : f > 1f ? 1f : f;
-        public static float Clamp(float f, float min, float max) => f < min ? min : f > max ? max : f;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
     }
 
@@ -139,9 +134,6 @@ namespace UnityEngine
 
         /// <summary>Between min and max, both included.</summary>
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-
-        /// <summary>From min included to max excluded.</summary>
-        public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
 
         public static float value => (float)generator.NextDouble();
     }

@@ -48,16 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-            {
-                coroutine.done = true;
-            }
-        }
-
-        public static void print(object message) => Debug.Log(message);
-
         internal void Send(string message)
         {
             MethodInfo method = Messages.Find(GetType(), message, 0);

@@ -60,26 +60,6 @@ namespace UnityEngine
                 go.transform.root.gameObject.keepOnLoad = true;
             }
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.AllLiveObjects())
-            {
-                if (go.activeInHierarchy)
-                {
-                    if (go is T found)
-                    {
-                        return found;
-                    }
-                    T component = go.GetComponent<T>();
-                    if (component != null)
-                    {
-                        return component;
-                    }
-                }
-            }
-            return null;
-        }
     }
 
     public class GameObject : Object
@@ -91,8 +71,6 @@ namespace UnityEngine
 
         public int layer;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] componentTypes) : this(name, false)
         {
@@ -268,12 +246,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => gameObject_.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject_.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject_.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject_.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject_.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject_.GetComponentInParent<T>();
-        public bool CompareTag(string value) => gameObject_.tag == value;
     }
 
     /// <summary>A component that can be switched on and off.</summary>
@@ -337,9 +312,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine("log: " + message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("error: " + message);
-        public static void LogException(Exception e) => Engine.Report(e);
     }
 
     public static class Screen

@@ -45,8 +45,6 @@ namespace UnityEngine
             return string.IsNullOrEmpty(layerName) ? -1 : index;
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Length ? Names[layer] : string.Empty;
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -65,7 +63,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         /// <summary>The world-space box this collider covers.</summary>
         internal virtual void Bounds(out Vector2 min, out Vector2 max)
@@ -91,12 +88,8 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public float distance;
         /// <summary>How far along the cast the hit lies, from 0 at the origin to 1 at its end.</summary>
         public float fraction;
-
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics2D
@@ -131,14 +124,12 @@ namespace UnityEngine
                     if (Intersect(origin, dir, min, max, out float t) && t <= distance && t < bestT)
                     {
                         bestT = t;
-                        best = new RaycastHit2D { collider = collider, distance = t, fraction = t / distance, point = origin + dir * t };
+                        best = new RaycastHit2D { collider = collider, fraction = t / distance };
                     }
                 }
             }
             return best;
         }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, ~0);
 
         private static bool Intersect(Vector2 origin, Vector2 dir, Vector2 min, Vector2 max, out float t)
         {

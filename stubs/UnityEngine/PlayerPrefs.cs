@@ -47,15 +47,10 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, JsonSerializer.SerializeToElement(value, options));
-
-        public static void SetFloat(string key, float value) => Set(key, JsonSerializer.SerializeToElement(value, options));
 
         public static void SetString(string key, string value) => Set(key, JsonSerializer.SerializeToElement(value, options));
 
@@ -65,12 +60,6 @@ namespace UnityEngine
             {
                 Save();
             }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         private static void Set(string key, JsonElement value)

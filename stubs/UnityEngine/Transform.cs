@@ -111,8 +111,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex() => parent_ != null ? parent_.children.IndexOf(this) : 0;
-
         /// <summary>A descendant by a path of child names such as "A/B"; inactive ones count.</summary>
         public Transform Find(string path)
         {
@@ -136,10 +134,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public void Translate(Vector3 translation) => Translate(translation.x, translation.y, translation.z, Space.Self);
-
-        public void Translate(float x, float y, float z) => Translate(x, y, z, Space.Self);
 
         /// <summary>Rotation is not applied, so both spaces move along the world axes.</summary>
         public void Translate(float x, float y, float z, Space relativeTo)

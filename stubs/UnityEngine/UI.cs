@@ -27,7 +27,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform => (RectTransform)transform;
     }
@@ -49,28 +48,19 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
-    public class Shadow : UIBehaviour
+    public class Outline : UIBehaviour
     {
         public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
     }
 
-    public class Outline : Shadow
-    {
-    }
-
     public class Selectable : UIBehaviour, IPointerDownHandler
     {
-        public bool interactable = true;
-
-        public bool IsInteractable() => interactable;
-
         /// <summary>Pressing a selectable selects it.</summary>
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (IsInteractable() && EventSystem.current != null)
+            if (EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(gameObject);
             }
@@ -85,7 +75,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && IsInteractable())
+            if (isActiveAndEnabled)
             {
                 onClick.Invoke();
             }

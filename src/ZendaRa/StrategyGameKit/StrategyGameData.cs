@@ -191,26 +191,12 @@ namespace ZendaRa.StrategyGameKit
     /// The game's data, read from Resources/Data/GameData.json, and the player's progress, kept in
     /// PlayerPrefs.
     /// </summary>
-    public class StrategyGameData
+    public class StrategyGameData : Singleton<StrategyGameData>
     {
         internal const string ProfileKey = "profile";
         internal const string CharactersKey = "characters";
         internal const string GameModeKey = "gameMode";
         private const string DataPath = "Data/GameData";
-
-        private static StrategyGameData instance;
-
-        public static StrategyGameData Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new StrategyGameData();
-                }
-                return instance;
-            }
-        }
 
         public Profile profile;
         public CharacterDataConfig characterDataConfig;
@@ -228,7 +214,7 @@ namespace ZendaRa.StrategyGameKit
             public List<StageData> stages;
         }
 
-        private StrategyGameData()
+        public StrategyGameData()
         {
             GameDataFile data = JsonMapper.ToObject<GameDataFile>(Resources.Load<TextAsset>(DataPath).text);
             characterComposeDataList = data.composeRecipes;
