@@ -8,8 +8,8 @@
 //   wait SECONDS     run frames for that long
 //   screen           print the active UI, the music and the scene
 //   prefs            print the PlayerPrefs
-// PATH is a scene path such as Canvas/CompoundView/CompoundPanel/Remix. Each command runs at
-// least one frame. Lines that are empty or start with '#' are skipped.
+// PATH is a scene path such as Canvas/CompoundView/CompoundPanel/Remix (the first object, where
+// several share it). Each command runs at least one frame. Lines that are empty or start with '#' are skipped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
