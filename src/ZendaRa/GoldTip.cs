@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,31 +8,27 @@ namespace ZendaRa
     public class GoldTip : MonoBehaviour
     {
         public float showTime = 1f;
-        private readonly List<GameObject> shown = new List<GameObject>();
 
         public void Show(int change)
         {
             var tip = new GameObject("Change", typeof(Text));
             tip.transform.SetParent(transform, false);
             tip.GetComponent<Text>().text = (change > 0 ? "+" : string.Empty) + change;
-            shown.Add(tip);
             StartCoroutine(Fade(tip));
         }
 
         private IEnumerator Fade(GameObject tip)
         {
             yield return new WaitForSeconds(showTime);
-            shown.Remove(tip);
             Destroy(tip);
         }
 
         public void DestroyAll()
         {
-            foreach (GameObject tip in shown)
+            for (int i = 0; i < transform.childCount; i++)
             {
-                Destroy(tip);
+                Destroy(transform.GetChild(i).gameObject);
             }
-            shown.Clear();
         }
     }
 }
