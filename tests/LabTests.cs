@@ -43,7 +43,7 @@ namespace Tests
                 Assert.Contains("text \"Success rate 100%\"", entered.Line(Lab + "CompoundPanel/Tip"));
                 Assert.Null(entered.Line(Lab + "CompoundPanel/x"));
                 Assert.DoesNotContain("clear", output.Line(Shop1));
-                Assert.EndsWith("clear at 250,600", output.Line(Shop2));
+                Assert.EndsWith("clear at 270,600", output.Line(Shop2));
             }
         }
 
@@ -73,8 +73,11 @@ namespace Tests
                 Assert.Equal("100", game.Owned[id]);
                 Assert.Equal(90, game.Gold);
                 Assert.Contains("text \"90\"", output.Line(Lab + "GoldPanel/Gold"));
-                Assert.Contains("at 850,600", output.Line(Lab + "ItemCache/MonsterItem"));
+                Assert.Contains("at 770,600", output.Line(Lab + "ItemCache/MonsterItem"));
                 Assert.Contains("HeadIcon/100", output.Line(Shop1));
+
+                game.Run(Enter + "drag " + Shop1 + " " + Point("BagPanel/Bag2") + "; wait 1", "1024x768");
+                Assert.Equal("100", game.Owned[game.String("Bag_2")]);
             }
         }
 
@@ -163,7 +166,8 @@ namespace Tests
                 Assert.Null(output.Line("Canvas/CompoundProbabilityView/Panel/Rate"));
                 Assert.True(game.Has("Compound_1") && game.Has("Compound_2"));
 
-                output = game.Run(Enter + Remix + "tap Canvas/CompoundProbabilityView/Panel/Confirm; wait 3; screen", seed: 1);
+                output = game.Run(Enter + Remix + "tap Canvas/CompoundProbabilityView/Panel/Confirm; wait 1.2; screen; wait 2; screen", seed: 1);
+                Assert.DoesNotContain(Lab + "GoldPanel/Tip/Change text \"0\"", output);
                 Assert.Equal(70, game.Gold);
                 Assert.Equal("103", game.Owned[game.String("Team_1")]);
                 Assert.Contains("text \"70\"", output.Line(Lab + "GoldPanel/Gold"));

@@ -26,7 +26,10 @@ namespace ZendaRa
         {
             StopAllCoroutines();
             shownTo = to;
-            tip.Show(to - from);
+            if (to != from)
+            {
+                tip.Show(to - from);
+            }
             StartCoroutine(Count(from, to));
         }
 
