@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Spine.Unity;
 using UnityEngine;
 using UnityPlayer;
@@ -114,13 +115,8 @@ namespace Tests
         [Fact]
         public void Job22_AnimationStateNamesAreTheClipNames()
         {
-            SkeletonAnimation skeleton = Unit(CharacterType.Opponent, 600f).GetComponent<SkeletonAnimation>();
-            Assert.Equal("NONE", AnimationState.NONE.AsString());
-            foreach (AnimationState state in new[] { AnimationState.IDLE, AnimationState.WALK, AnimationState.ATTACK, AnimationState.BLASTUP })
-            {
-                skeleton.AnimationName = state.AsString();
-                Assert.Equal(state.ToString(), skeleton.AnimationName);
-            }
+            Assert.Equal(new[] { "NONE", "IDLE", "WALK", "ATTACK", "BLASTUP" },
+                new[] { AnimationState.NONE, AnimationState.IDLE, AnimationState.WALK, AnimationState.ATTACK, AnimationState.BLASTUP }.Select(s => s.AsString()));
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace ZendaRa
             {
                 if (instance == null)
                 {
-                    var go = new GameObject("AudioManager");
+                    GameObject go = new GameObject("AudioManager");
                     DontDestroyOnLoad(go);
                     instance = go.AddComponent<AudioManager>();
                 }

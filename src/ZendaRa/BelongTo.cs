@@ -1,6 +1,8 @@
 namespace ZendaRa
 {
-    /// <summary>Where a monster sits in the lab.</summary>
+    /// <summary>
+    /// Where a monster sits in the lab.
+    /// </summary>
     public enum BelongTo
     {
         NONE,

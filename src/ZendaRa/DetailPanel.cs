@@ -18,13 +18,17 @@ namespace ZendaRa
         public Text defence;
         public Text speed;
 
-        /// <summary>An owned monster, by its id.</summary>
+        /// <summary>
+        /// An owned monster, by its id.
+        /// </summary>
         public void Show(string id)
         {
             Show(StrategyGameData.Instance.characterDataConfig.characterDataDictionary[id]);
         }
 
-        /// <summary>A model, as the shop sells it.</summary>
+        /// <summary>
+        /// A model, as the shop sells it.
+        /// </summary>
         public void ShowByModelId(string modelId)
         {
             Show(StrategyGameData.Instance.characterDataConfig.characterDataModelDictionary[modelId]);

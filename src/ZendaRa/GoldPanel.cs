@@ -43,7 +43,9 @@ namespace ZendaRa
             gold.text = to.ToString();
         }
 
-        /// <summary>A count cut short by the lab closing ends at its last amount.</summary>
+        /// <summary>
+        /// A count cut short by the lab closing ends at its last amount.
+        /// </summary>
         private void OnDisable()
         {
             gold.text = shownTo.ToString();

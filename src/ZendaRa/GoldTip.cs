@@ -4,14 +4,16 @@ using UnityEngine.UI;
 
 namespace ZendaRa
 {
-    /// <summary>Floats a change of gold for a moment; DestroyAll takes away what is still shown.</summary>
+    /// <summary>
+    /// Floats a change of gold for a moment; DestroyAll takes away what is still shown.
+    /// </summary>
     public class GoldTip : MonoBehaviour
     {
         public float showTime = 1f;
 
         public void Show(int change)
         {
-            var tip = new GameObject("Change", typeof(Text));
+            GameObject tip = new GameObject("Change", typeof(Text));
             tip.transform.SetParent(transform, false);
             tip.GetComponent<Text>().text = (change > 0 ? "+" : string.Empty) + change;
             StartCoroutine(Fade(tip));

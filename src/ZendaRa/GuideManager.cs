@@ -14,15 +14,21 @@ namespace ZendaRa
     {
         public static GuideManager Instance;
 
-        /// <summary>The hands of the merge-box hint.</summary>
+        /// <summary>
+        /// The hands of the merge-box hint.
+        /// </summary>
         public GameObject lib1Obj;
         public GameObject lib2Obj;
 
-        /// <summary>The hands of the shop-to-team hint.</summary>
+        /// <summary>
+        /// The hands of the shop-to-team hint.
+        /// </summary>
         public GameObject libviewlib1;
         public GameObject libviewlib2;
 
-        /// <summary>The hint at the lab button.</summary>
+        /// <summary>
+        /// The hint at the lab button.
+        /// </summary>
         public GameObject homeScene_lib;
 
         public GameObject homeScene_arena;
@@ -41,20 +47,26 @@ namespace ZendaRa
             Instance = null;
         }
 
-        /// <summary>The lab is entered for the team step.</summary>
+        /// <summary>
+        /// The lab is entered for the team step.
+        /// </summary>
         public void OnLibClick()
         {
             homeScene_lib.SetActive(false);
         }
 
-        /// <summary>The lab is entered for the merge step.</summary>
+        /// <summary>
+        /// The lab is entered for the merge step.
+        /// </summary>
         public void OnLibClick1()
         {
             homeScene_lib.SetActive(false);
             homeScene_arena.SetActive(false);
         }
 
-        /// <summary>The merge is done: the craft book is next.</summary>
+        /// <summary>
+        /// The merge is done: the craft book is next.
+        /// </summary>
         public void OnLibClick2()
         {
             Destroy(lib1Obj);
@@ -62,14 +74,18 @@ namespace ZendaRa
             libview_craftBook.SetActive(true);
         }
 
-        /// <summary>Back on the menu for the arena step.</summary>
+        /// <summary>
+        /// Back on the menu for the arena step.
+        /// </summary>
         public void OnLibClick3()
         {
             homeScene_lib.SetActive(false);
             homeScene_arena.SetActive(true);
         }
 
-        /// <summary>The team is full: leaving the lab is next.</summary>
+        /// <summary>
+        /// The team is full: leaving the lab is next.
+        /// </summary>
         public void OnLibClick5()
         {
             homeScene_lib.SetActive(false);
@@ -77,7 +93,9 @@ namespace ZendaRa
             libview_return.SetActive(true);
         }
 
-        /// <summary>The team is full, so the shop-to-team hint is over.</summary>
+        /// <summary>
+        /// The team is full, so the shop-to-team hint is over.
+        /// </summary>
         public void CombatSlot4()
         {
             Destroy(libviewlib1);
@@ -100,7 +118,9 @@ namespace ZendaRa
             libview_return.SetActive(false);
         }
 
-        /// <summary>The craft book is open: the tutorial is done and the overlay goes.</summary>
+        /// <summary>
+        /// The craft book is open: the tutorial is done and the overlay goes.
+        /// </summary>
         public void DestroyGuideCanvas()
         {
             PlayerPrefs.SetInt("guide", 1);
@@ -108,16 +128,15 @@ namespace ZendaRa
             Destroy(gameObject);
         }
 
-        /// <summary>Ends the tutorial at any step and lowers what it raised.</summary>
+        /// <summary>
+        /// Ends the tutorial at any step and lowers what it raised.
+        /// </summary>
         private void SkipGuide()
         {
             PlayerPrefs.SetInt("guide", 1);
             PlayerPrefs.SetInt("guideskip", 1);
             Destroy(gameObject);
-            if (HomeSceneMainMenuView.Instance != null)
-            {
-                HomeSceneMainMenuView.Instance.DestroySortLayer();
-            }
+            HomeSceneMainMenuView.Instance.DestroySortLayer();
             if (CompoundView.Instance != null && CompoundView.Instance.gameObject.activeInHierarchy)
             {
                 CompoundView.Instance.DestoryLayer();

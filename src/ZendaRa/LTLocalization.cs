@@ -29,7 +29,9 @@ namespace ZendaRa
             }
         }
 
-        /// <summary>The text for the id in the current language; an unknown id comes back as it is.</summary>
+        /// <summary>
+        /// The text for the id in the current language; an unknown id comes back as it is.
+        /// </summary>
         public static string GetText(string id)
         {
             if (table == null)

@@ -8,7 +8,9 @@ namespace ZendaRa
         GameEnd
     }
 
-    /// <summary>The outside services: the leaderboard and the ad network.</summary>
+    /// <summary>
+    /// The outside services: the leaderboard and the ad network.
+    /// </summary>
     public class PluginManager : Singleton<PluginManager>
     {
         public void ShowLeaderBoard()

@@ -20,9 +20,8 @@ namespace Spine
 
     public class Event
     {
-        public Event(EventData data, float time) { Data = data; Time = time; }
+        public Event(EventData data) { Data = data; }
         public EventData Data { get; }
-        public float Time { get; }
     }
 
     public class TrackEntry
@@ -136,7 +135,7 @@ namespace Spine
                     float at = cycle + time;
                     if (at >= before && at < after && GetCurrent(track) == entry)
                     {
-                        Event?.Invoke(entry, new Spine.Event(new EventData { name = name }, time));
+                        Event?.Invoke(entry, new Spine.Event(new EventData { name = name }));
                     }
                 }
                 if (cycle + duration <= after && cycle + duration > before && GetCurrent(track) == entry)

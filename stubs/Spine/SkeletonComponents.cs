@@ -46,8 +46,6 @@ namespace Spine.Unity
 
         public Spine.AnimationState state;
 
-        public Spine.AnimationState AnimationState => state;
-
         /// <summary>Setting a new name starts that clip on track 0 at once.</summary>
         public string AnimationName
         {

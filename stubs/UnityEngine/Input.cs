@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 
     public static class Input
     {

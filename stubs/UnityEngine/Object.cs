@@ -92,7 +92,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public bool activeSelf => activeSelf_;
 
         public bool activeInHierarchy
         {
@@ -207,12 +206,12 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>An active object by name, or by a path of names from a root object.</summary>
+        /// <summary>An active object by name.</summary>
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.AllLiveObjects())
             {
-                if (go.activeInHierarchy && (go.name == name || (name.Contains("/") && go.transform.Path == name.TrimStart('/'))))
+                if (go.activeInHierarchy && go.name == name)
                 {
                     return go;
                 }
@@ -239,14 +238,7 @@ namespace UnityEngine
             set { gameObject_.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject_.tag; }
-            set { gameObject_.tag = value; }
-        }
-
         public T GetComponent<T>() => gameObject_.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject_.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject_.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject_.GetComponentInParent<T>();
     }

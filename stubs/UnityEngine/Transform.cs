@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's Transform and RectTransform: a tree of named objects with local
 // and world positions. A world position is the parent's world position plus the parent's world
 // scale times the local position; rotation is only stored.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parent_;
         internal readonly List<Transform> children = new List<Transform>();
@@ -15,11 +14,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
-        public Transform parent
-        {
-            get { return parent_; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => parent_;
 
         public Transform root
         {
@@ -54,12 +49,6 @@ namespace UnityEngine
                 Vector3 offset = value - parent_.position;
                 localPosition = new Vector3(Divide(offset.x, scale.x), Divide(offset.y, scale.y), Divide(offset.z, scale.z));
             }
-        }
-
-        public Quaternion rotation
-        {
-            get { return localRotation; }
-            set { localRotation = value; }
         }
 
         private static float Divide(float a, float b) => b == 0f ? 0f : a / b;
@@ -140,8 +129,6 @@ namespace UnityEngine
         {
             position = position + new Vector3(x, y, z);
         }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         /// <summary>Names from the root object down to this one, joined by '/'.</summary>
         internal string Path => parent_ == null ? name : parent_.Path + "/" + name;

@@ -13,12 +13,10 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    /// <summary>Plays a state by name; the state is only recorded.</summary>
+    /// <summary>Plays a state by name; nothing is animated.</summary>
     public class Animator : Behaviour
     {
-        public string currentState { get; private set; }
-
-        public void Play(string stateName) => currentState = stateName;
+        public void Play(string stateName) { }
     }
 }
 

@@ -33,7 +33,9 @@ namespace ZendaRa
         normal_twoBtn
     }
 
-    /// <summary>A message from the text table with a confirm button, and a cancel button in the two-button layout.</summary>
+    /// <summary>
+    /// A message from the text table with a confirm button, and a cancel button in the two-button layout.
+    /// </summary>
     public class UiCommonViewContext : BaseContext
     {
         public string TextId { get; private set; }
@@ -69,7 +71,9 @@ namespace ZendaRa
         }
     }
 
-    /// <summary>Asks whether to try a recipe that may fail: the result's model and its success rate.</summary>
+    /// <summary>
+    /// Asks whether to try a recipe that may fail: the result's model and its success rate.
+    /// </summary>
     public class CompoundProbabilityContext : BaseContext
     {
         public string ModelId { get; private set; }

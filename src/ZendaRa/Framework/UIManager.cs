@@ -21,7 +21,7 @@ namespace ZendaRa
         public BaseView GetSingleUI(BaseContext context)
         {
             BaseView view;
-            if (!views.TryGetValue(context.ViewPath, out view) || view == null)
+            if (!views.TryGetValue(context.ViewPath, out view))
             {
                 GameObject prefab = Resources.Load<GameObject>(context.ViewPath);
                 GameObject go = Object.Instantiate(prefab, canvas);

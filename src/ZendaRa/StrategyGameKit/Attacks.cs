@@ -9,7 +9,9 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public class Attacks : Movement
     {
-        /// <summary>How far ahead of the unit's front a unit of the other side can be hit.</summary>
+        /// <summary>
+        /// How far ahead of the unit's front a unit of the other side can be hit.
+        /// </summary>
         public float reach;
 
         public override AnimationState AnimationState

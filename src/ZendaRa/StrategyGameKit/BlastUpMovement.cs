@@ -6,7 +6,9 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public class BlastUpMovement : Movement
     {
-        /// <summary>The upward speed of the throw, in world units per second.</summary>
+        /// <summary>
+        /// The upward speed of the throw, in world units per second.
+        /// </summary>
         public float speed;
 
         public override AnimationState AnimationState

@@ -1,6 +1,8 @@
 namespace ZendaRa.StrategyGameKit
 {
-    /// <summary>The side a unit fights on.</summary>
+    /// <summary>
+    /// The side a unit fights on.
+    /// </summary>
     public enum CharacterType
     {
         Player,

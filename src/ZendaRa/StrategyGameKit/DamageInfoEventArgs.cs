@@ -2,7 +2,9 @@ using System;
 
 namespace ZendaRa.StrategyGameKit
 {
-    /// <summary>Tells about a hit a unit took.</summary>
+    /// <summary>
+    /// Tells about a hit a unit took.
+    /// </summary>
     public class DamageInfoEventArgs : EventArgs
     {
     }

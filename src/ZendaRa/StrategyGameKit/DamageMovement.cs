@@ -5,7 +5,9 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public class DamageMovement : Movement
     {
-        /// <summary>Seconds the unit stays still.</summary>
+        /// <summary>
+        /// Seconds the unit stays still.
+        /// </summary>
         public float duration;
 
         protected float timeLeft;

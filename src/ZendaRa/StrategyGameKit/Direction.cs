@@ -1,6 +1,8 @@
 namespace ZendaRa.StrategyGameKit
 {
-    /// <summary>A way a unit is told to move.</summary>
+    /// <summary>
+    /// A way a unit is told to move.
+    /// </summary>
     public enum Direction
     {
         None,

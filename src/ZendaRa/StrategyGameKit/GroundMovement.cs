@@ -6,7 +6,9 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public class GroundMovement : Movement
     {
-        /// <summary>Walking speed in world units per second.</summary>
+        /// <summary>
+        /// Walking speed in world units per second.
+        /// </summary>
         public float speed;
 
         protected bool walking;

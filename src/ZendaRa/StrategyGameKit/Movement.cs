@@ -44,7 +44,9 @@ namespace ZendaRa.StrategyGameKit
             this.character = character;
         }
 
-        /// <summary>Runs once a frame while this movement is in control.</summary>
+        /// <summary>
+        /// Runs once a frame while this movement is in control.
+        /// </summary>
         public abstract void DoMove();
 
         /// <summary>
@@ -67,7 +69,9 @@ namespace ZendaRa.StrategyGameKit
             return false;
         }
 
-        /// <summary>The unit turned round.</summary>
+        /// <summary>
+        /// The unit turned round.
+        /// </summary>
         public virtual void SwitchDirection()
         {
         }

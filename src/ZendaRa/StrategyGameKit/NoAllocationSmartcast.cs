@@ -39,10 +39,14 @@ namespace ZendaRa.StrategyGameKit
         public Transform Transform { get; set; }
         public LayerMask LayerMask { get; set; }
 
-        /// <summary>How far past Length the cast looks.</summary>
+        /// <summary>
+        /// How far past Length the cast looks.
+        /// </summary>
         public float LookAhead { get; set; }
 
-        /// <summary>The feet height for the foot cast, the side width for a side cast.</summary>
+        /// <summary>
+        /// The feet height for the foot cast, the side width for a side cast.
+        /// </summary>
         public float Length
         {
             get { return RaycastType == MyRaycastType.FOOT ? Extent.y : Mathf.Abs(Extent.x); }

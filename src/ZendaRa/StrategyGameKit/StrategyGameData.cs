@@ -52,7 +52,7 @@ namespace ZendaRa.StrategyGameKit
         private int accumulatedDay;
         private int missionDay;
 
-        internal Profile(ProfileRecord record)
+        public Profile(ProfileRecord record)
         {
             gold = record.Gold;
             currentPlayerTeam = record.CurrentPlayerTeam;
@@ -66,7 +66,9 @@ namespace ZendaRa.StrategyGameKit
             set { gold = value; Save(); }
         }
 
-        /// <summary>Four slots of owned monster ids, "-1" where a slot is empty.</summary>
+        /// <summary>
+        /// Four slots of owned monster ids, "-1" where a slot is empty.
+        /// </summary>
         public string[] CurrentPlayerTeam
         {
             get { return currentPlayerTeam; }
@@ -76,18 +78,16 @@ namespace ZendaRa.StrategyGameKit
         public int AccumulatedDay
         {
             get { return accumulatedDay; }
-            set { accumulatedDay = value; Save(); }
         }
 
         public int MissionDay
         {
             get { return missionDay; }
-            set { missionDay = value; Save(); }
         }
 
         private void Save()
         {
-            var record = new ProfileRecord
+            ProfileRecord record = new ProfileRecord
             {
                 Gold = gold,
                 CurrentPlayerTeam = currentPlayerTeam,
@@ -98,7 +98,9 @@ namespace ZendaRa.StrategyGameKit
         }
     }
 
-    /// <summary>The saved form of the profile.</summary>
+    /// <summary>
+    /// The saved form of the profile.
+    /// </summary>
     public class ProfileRecord
     {
         public int Gold;
@@ -107,7 +109,9 @@ namespace ZendaRa.StrategyGameKit
         public int MissionDay;
     }
 
-    /// <summary>The saved form of the owned monsters.</summary>
+    /// <summary>
+    /// The saved form of the owned monsters.
+    /// </summary>
     public class OwnedCharactersRecord
     {
         public int lastId;
@@ -125,7 +129,7 @@ namespace ZendaRa.StrategyGameKit
         public Dictionary<string, CharacterData> opponentDataDictionary;
         private readonly OwnedCharactersRecord owned;
 
-        internal CharacterDataConfig(Dictionary<string, CharacterData> models, Dictionary<string, CharacterData> opponents, OwnedCharactersRecord owned)
+        public CharacterDataConfig(Dictionary<string, CharacterData> models, Dictionary<string, CharacterData> opponents, OwnedCharactersRecord owned)
         {
             characterDataModelDictionary = models;
             opponentDataDictionary = opponents;
@@ -133,7 +137,9 @@ namespace ZendaRa.StrategyGameKit
             characterDataDictionary = owned.characters;
         }
 
-        /// <summary>A new owned copy of the model; returns its id, unique to this player.</summary>
+        /// <summary>
+        /// A new owned copy of the model; returns its id, unique to this player.
+        /// </summary>
         public string AddCharacter(string modelId)
         {
             CharacterData model = characterDataModelDictionary[modelId];
@@ -170,12 +176,9 @@ namespace ZendaRa.StrategyGameKit
     {
         private GameMode gameMode;
 
-        internal MissionConfig(GameMode mode)
-        {
-            gameMode = mode;
-        }
-
-        /// <summary>The mode the next fight is played in; saved for the fight scene.</summary>
+        /// <summary>
+        /// The mode the next fight is played in; saved for the fight scene.
+        /// </summary>
         public GameMode currentGameMode
         {
             get { return gameMode; }
@@ -193,9 +196,9 @@ namespace ZendaRa.StrategyGameKit
     /// </summary>
     public class StrategyGameData : Singleton<StrategyGameData>
     {
-        internal const string ProfileKey = "profile";
-        internal const string CharactersKey = "characters";
-        internal const string GameModeKey = "gameMode";
+        public const string ProfileKey = "profile";
+        public const string CharactersKey = "characters";
+        public const string GameModeKey = "gameMode";
         private const string DataPath = "Data/GameData";
 
         public Profile profile;
@@ -204,7 +207,9 @@ namespace ZendaRa.StrategyGameKit
         public List<StageData> stageDataList;
         public MissionConfig missionConfig;
 
-        /// <summary>The layout of the data file.</summary>
+        /// <summary>
+        /// The layout of the data file.
+        /// </summary>
         public class GameDataFile
         {
             public int startingGold;
@@ -230,9 +235,7 @@ namespace ZendaRa.StrategyGameKit
                 : new OwnedCharactersRecord();
             characterDataConfig = new CharacterDataConfig(data.characterModels, data.opponents, owned);
 
-            missionConfig = new MissionConfig(PlayerPrefs.HasKey(GameModeKey)
-                ? (GameMode)System.Enum.Parse(typeof(GameMode), PlayerPrefs.GetString(GameModeKey))
-                : GameMode.MainMission);
+            missionConfig = new MissionConfig();
         }
     }
 }

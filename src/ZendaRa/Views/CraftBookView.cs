@@ -1,10 +1,13 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ZendaRa.StrategyGameKit;
 
 namespace ZendaRa
 {
-    /// <summary>The recipe book: one line for each recipe, its materials, result, success rate and price.</summary>
+    /// <summary>
+    /// The recipe book: one line for each recipe, its materials, result, success rate and price.
+    /// </summary>
     public class CraftBookView : PopupView
     {
         public Transform list;
@@ -14,7 +17,7 @@ namespace ZendaRa
         public override void InitOnce()
         {
             base.InitOnce();
-            var recipes = StrategyGameData.Instance.characterComposeDataList;
+            List<CharacterComposeData> recipes = StrategyGameData.Instance.characterComposeDataList;
             for (int i = 0; i < recipes.Count; i++)
             {
                 CharacterComposeData recipe = recipes[i];

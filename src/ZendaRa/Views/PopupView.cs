@@ -2,7 +2,9 @@ using UnityEngine.UI;
 
 namespace ZendaRa
 {
-    /// <summary>A view over the others that its close button pops; the coin shop and the settings are such views.</summary>
+    /// <summary>
+    /// A view over the others that its close button pops; the coin shop and the settings are such views.
+    /// </summary>
     public class PopupView : BaseView
     {
         public Button close;

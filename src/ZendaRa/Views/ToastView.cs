@@ -4,7 +4,9 @@ using UnityEngine.UI;
 
 namespace ZendaRa
 {
-    /// <summary>A short message that plays its style's animation, then closes itself after a moment.</summary>
+    /// <summary>
+    /// A short message that plays its style's animation, then closes itself after a moment.
+    /// </summary>
     public class ToastView : BaseView
     {
         public Text message;
@@ -14,7 +16,7 @@ namespace ZendaRa
         public override void OnEnter(BaseContext context)
         {
             base.OnEnter(context);
-            var toast = (ToastContext)context;
+            ToastContext toast = (ToastContext)context;
             message.text = toast.Text;
             animator.Play(toast.Style.ToString());
             StartCoroutine(Close());

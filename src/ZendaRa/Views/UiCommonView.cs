@@ -18,18 +18,12 @@ namespace ZendaRa
             confirm.onClick.AddListener(() =>
             {
                 AudioManager.Instance.PlayTone(ToneType.UI_Click);
-                if (context.Confirm != null)
-                {
-                    context.Confirm();
-                }
+                context.Confirm();
             });
             cancel.onClick.AddListener(() =>
             {
                 AudioManager.Instance.PlayTone(ToneType.UI_Click);
-                if (context.Cancel != null)
-                {
-                    context.Cancel();
-                }
+                context.Cancel();
             });
         }
 
