@@ -227,7 +227,9 @@ public class HomeSceneMainMenuView : BaseView {
                 if (PlayerPrefs.GetInt("guidestep") == 2)
                 {
                     GuideManager.Instance.OnLibClick3();
-                    arenaButton.gameObject.AddComponent<Canvas>().overrideSorting = true;
+                    if (arenaButton.gameObject.GetComponent<Canvas>() == null)
+                        arenaButton.gameObject.AddComponent<Canvas>();
+                    arenaButton.gameObject.GetComponent<Canvas>().overrideSorting = true;
                     arenaButton.gameObject.GetComponent<Canvas>().sortingLayerName = "popup_ui";
                     arenaButton.gameObject.AddComponent<GraphicRaycaster>();
                 }
@@ -254,7 +256,9 @@ public class HomeSceneMainMenuView : BaseView {
                     // the button.
                     if (SMSceneManager.Instance.LastScene == SceneType.FIGHTSCENE)
                     {
-                        libButton.gameObject.AddComponent<Canvas>().overrideSorting = true;
+                        if (libButton.gameObject.GetComponent<Canvas>() == null)
+                            libButton.gameObject.AddComponent<Canvas>();
+                        libButton.gameObject.GetComponent<Canvas>().overrideSorting = true;
                         libButton.gameObject.GetComponent<Canvas>().sortingLayerName = "popup_ui";
                         libButton.gameObject.AddComponent<GraphicRaycaster>();
                     }
@@ -268,7 +272,9 @@ public class HomeSceneMainMenuView : BaseView {
                         }
                         else
                         {
-                            libButton.gameObject.AddComponent<Canvas>().overrideSorting = true;
+                            if (libButton.gameObject.GetComponent<Canvas>() == null)
+                                libButton.gameObject.AddComponent<Canvas>();
+                            libButton.gameObject.GetComponent<Canvas>().overrideSorting = true;
                             libButton.gameObject.GetComponent<Canvas>().sortingLayerName = "popup_ui";
                             libButton.gameObject.AddComponent<GraphicRaycaster>();
                         }
@@ -288,7 +294,9 @@ public class HomeSceneMainMenuView : BaseView {
                 }
                 else
                 {
-                    libButton.gameObject.AddComponent<Canvas>().overrideSorting = true;
+                    if (libButton.gameObject.GetComponent<Canvas>() == null)
+                        libButton.gameObject.AddComponent<Canvas>();
+                    libButton.gameObject.GetComponent<Canvas>().overrideSorting = true;
                     libButton.gameObject.GetComponent<Canvas>().sortingLayerName = "popup_ui";
                     libButton.gameObject.AddComponent<GraphicRaycaster>();
                 }
@@ -414,7 +422,7 @@ public class HomeSceneMainMenuView : BaseView {
                     GuideManager.Instance.OnLibClick();
                 }
             }
-            else
+            else if (guideCanvas != null)
             {
                 guideCanvas.SetActive(false);
             }

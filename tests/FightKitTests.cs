@@ -77,6 +77,12 @@ namespace Tests
             Player.Wait(0.2f);
             Assert.IsType<GroundMovement>(unit.CurrentMovement);
             Assert.True(unit.transform.position.x < x);
+
+            unit.State = CharacterState.DAMAGED;
+            Player.Frame();
+            unit.CurrentMovement.enabled = false;
+            Player.Frame();
+            Assert.IsType<GroundMovement>(unit.CurrentMovement);
         }
 
         [Fact]

@@ -12,8 +12,10 @@ namespace Tests
         [Fact]
         public void NewPlayerIsTakenThroughLabTeamArenaMergeAndCraftBook()
         {
+            const string CoinShop = "tap " + Menu + "Image_gold/Button; tap Canvas/BuyCoinView/Panel/Close; ";
             using (var game = NewPlayer())
             {
+                Assert.NotNull(game.Run(CoinShop + "screen").Line(Menu + "lib"));
                 string[] screens = game.Run("screen; tap " + Menu + "lib; screen; drag " + Shop1 + " " + Team1 + "; tap " + Lab + "Returnmain; screen").Screens();
                 Assert.Contains("layer popup_ui", screens[0].Line(Menu + "lib"));
                 Assert.NotNull(screens[0].Line("GuideCanvas/homeScene_lib"));
@@ -22,6 +24,7 @@ namespace Tests
                 Assert.Contains("layer popup_ui", screens[2].Line(Menu + "arena"));
                 Assert.NotNull(screens[2].Line("GuideCanvas/homeScene_arena"));
                 Assert.Equal(2, game.Int("guidestep"));
+                Assert.Contains("layer popup_ui", game.Run(CoinShop + "screen").Line(Menu + "arena"));
 
                 Assert.Contains("scene FightScene", game.Run("tap " + Menu + "arena; screen"));
                 Assert.Equal(3, game.Int("guidestep"));

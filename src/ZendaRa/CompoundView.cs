@@ -995,8 +995,8 @@ namespace ZendaRa
                     item.name = "MonsterItem";
                     item.GetComponent<Image>().sprite = Resources.Load<Sprite>(headIconPath + modelId);
                     monsterItem = item.GetComponent<MonsterItem>();
-                    // This id is overwritten in the next event by a second AddCharacter call, so
-                    // the icon's final id is the one assigned there.
+                    // The next event removes this character and gives the icon the id of a second
+                    // AddCharacter call, so the icon's final id is the one assigned there.
                     monsterItem.id = StrategyGameData.Instance.characterDataConfig.AddCharacter(modelId);
                     monsterItem.transform.GetChild(0).GetComponent<Image>().sprite =
                         MonsterCraftGameData.Instance.UISpriteArray.QualityBoxSpriteArray[
@@ -1035,6 +1035,7 @@ namespace ZendaRa
                     PlayerPrefs.DeleteKey("Compound_1");
                     PlayerPrefs.DeleteKey("Compound_2");
 
+                    StrategyGameData.Instance.characterDataConfig.RemoveCharacter(monsterItem.id);
                     monsterItem.id = StrategyGameData.Instance.characterDataConfig.AddCharacter(modelId);
 
                     // Each team branch stores the new id under the Team key at once, so the slot

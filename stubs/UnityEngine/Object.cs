@@ -120,8 +120,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
+        /// <summary>A second component of a DisallowMultipleComponent type is not added: null.</summary>
         public Component AddComponent(Type type)
         {
+            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
+            {
+                return null;
+            }
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             components.Add(component);
@@ -264,6 +269,9 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled => enabled_ && gameObject.activeInHierarchy;
     }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DisallowMultipleComponent : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }

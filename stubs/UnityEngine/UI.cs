@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
+    [DisallowMultipleComponent]
     public class Canvas : Behaviour
     {
         public bool overrideSorting;

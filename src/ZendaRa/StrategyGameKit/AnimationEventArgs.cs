@@ -10,7 +10,7 @@ namespace ZendaRa.StrategyGameKit
 
         public AnimationEventArgs(AnimationState state, AnimationState previousState)
         {
-            State = state;
+            UpdateAnimationEventArgs(state, previousState);
         }
 
         /// <summary>

@@ -556,7 +556,7 @@ namespace ZendaRa.StrategyGameKit
                 }
             }
 
-            if (activeMovement == null)
+            if (activeMovement == null || !activeMovement.enabled)
             {
                 if (grounded)
                 {
