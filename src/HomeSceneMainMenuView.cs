@@ -226,7 +226,7 @@ public class HomeSceneMainMenuView : BaseView {
                 // own raycaster so it still takes clicks above the overlay.
                 if (PlayerPrefs.GetInt("guidestep") == 2)
                 {
-                    GuideManager.Instance.OnLibClick3();
+                    GuideManager.Instance.OnArenaStep();
                     if (arenaButton.gameObject.GetComponent<Canvas>() == null)
                         arenaButton.gameObject.AddComponent<Canvas>();
                     arenaButton.gameObject.GetComponent<Canvas>().overrideSorting = true;
@@ -267,7 +267,7 @@ public class HomeSceneMainMenuView : BaseView {
                         if (PlayerPrefs.GetInt("uicompound12") == 1)
                         {
                             gameObject.SetActive(false);
-                            GuideManager.Instance.OnLibClick1();
+                            GuideManager.Instance.OnLibClickForMerge();
                             ContextManager.Instance.Push(new CompoundContext());
                         }
                         else
@@ -282,7 +282,7 @@ public class HomeSceneMainMenuView : BaseView {
                     else if (SMSceneManager.Instance.LastScene == SceneType.HOMESCENE)
                     {
                         gameObject.SetActive(false);
-                        GuideManager.Instance.OnLibClick1();
+                        GuideManager.Instance.OnLibClickForMerge();
                         ContextManager.Instance.Push(new CompoundContext());
                     }
                 }
@@ -401,12 +401,12 @@ public class HomeSceneMainMenuView : BaseView {
                     if (PlayerPrefs.HasKey("guidestep"))
                     {
                         PlayerPrefs.SetInt("guidestep", 3);
-                        GuideManager.Instance.OnLibClick1();
+                        GuideManager.Instance.OnLibClickForMerge();
                     }
                 }                
                 else if (PlayerPrefs.GetInt("guidestep") == 3)
                 {
-                    GuideManager.Instance.OnLibClick1();
+                    GuideManager.Instance.OnLibClickForMerge();
                 }
                 else if (PlayerPrefs.GetInt("guidestep") == 2)
                 {

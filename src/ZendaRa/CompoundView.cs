@@ -440,7 +440,7 @@ namespace ZendaRa
                     else if(PlayerPrefs.GetInt("guidestep")==4)
                     {
                             GuideManager.Instance.homeScene_lib.SetActive(false);
-                            GuideManager.Instance.OnLibClick2();
+                            GuideManager.Instance.OnMergeDone();
                             if(this.craftBook.gameObject.GetComponent<Canvas>()==null)
                             {
                                 this.craftBook.gameObject.AddComponent<Canvas>().overrideSorting=true;
@@ -462,7 +462,7 @@ namespace ZendaRa
                     }
                     else if(PlayerPrefs.GetInt("guidestep")==5)
                     {
-                        GuideManager.Instance.OnLibClick5();
+                        GuideManager.Instance.OnReturnStep();
 
                         if(this.quit.gameObject.GetComponent<Canvas>()==null)
                         {
@@ -752,7 +752,7 @@ namespace ZendaRa
                             // layer.
                             if(PlayerPrefs.GetInt("guidestep")==3)
                             {
-                                GuideManager.Instance.OnLibClick2();
+                                GuideManager.Instance.OnMergeDone();
                                 if(this.craftBook.gameObject.GetComponent<Canvas>()==null)
                                 {
                                     this.craftBook.gameObject.AddComponent<Canvas>().overrideSorting=true;

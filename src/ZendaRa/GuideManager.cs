@@ -58,7 +58,7 @@ namespace ZendaRa
         /// <summary>
         /// The lab is entered for the merge step.
         /// </summary>
-        public void OnLibClick1()
+        public void OnLibClickForMerge()
         {
             homeScene_lib.SetActive(false);
             homeScene_arena.SetActive(false);
@@ -67,7 +67,7 @@ namespace ZendaRa
         /// <summary>
         /// The merge is done: the craft book is next.
         /// </summary>
-        public void OnLibClick2()
+        public void OnMergeDone()
         {
             Destroy(lib1Obj);
             Destroy(lib2Obj);
@@ -77,7 +77,7 @@ namespace ZendaRa
         /// <summary>
         /// Back on the menu for the arena step.
         /// </summary>
-        public void OnLibClick3()
+        public void OnArenaStep()
         {
             homeScene_lib.SetActive(false);
             homeScene_arena.SetActive(true);
@@ -86,7 +86,7 @@ namespace ZendaRa
         /// <summary>
         /// The team is full: leaving the lab is next.
         /// </summary>
-        public void OnLibClick5()
+        public void OnReturnStep()
         {
             homeScene_lib.SetActive(false);
             HideHands(libviewlib1, libviewlib2);
