@@ -1168,60 +1168,60 @@ namespace ZendaRa
                                 slot = bagTabspecPoint[1];
                                 // This is the slot the item really ends up in. slot is only the
                                 // visible flight target.
-                                Transform shijifeidaodeTransform = CheckNearestEmptySlot(1);
+                                Transform realSlot = CheckNearestEmptySlot(1);
                                 flying = true;
                                 lerpPositionX = compoundPoint[2].position.x;
                                 lerpPositionY = compoundPoint[2].position.y;
                                 monsterItem.transform.DOScale(0f, 0.5f);
-                                if (shijifeidaodeTransform.Equals(bagPoint[0]))
+                                if (realSlot.Equals(bagPoint[0]))
                                 {
                                     PlayerPrefs.SetString("Bag_7", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[1]))
+                                else if (realSlot.Equals(bagPoint[1]))
                                 {
                                     PlayerPrefs.SetString("Bag_8", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[2]))
+                                else if (realSlot.Equals(bagPoint[2]))
                                 {
                                     PlayerPrefs.SetString("Bag_9", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[3]))
+                                else if (realSlot.Equals(bagPoint[3]))
                                 {
                                     PlayerPrefs.SetString("Bag_10", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[4]))
+                                else if (realSlot.Equals(bagPoint[4]))
                                 {
                                     PlayerPrefs.SetString("Bag_11", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[5]))
+                                else if (realSlot.Equals(bagPoint[5]))
                                 {
                                     PlayerPrefs.SetString("Bag_12", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(compoundPoint[0]))
+                                else if (realSlot.Equals(compoundPoint[0]))
                                 {
                                     PlayerPrefs.SetString("Compound_0", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(compoundPoint[1]))
+                                else if (realSlot.Equals(compoundPoint[1]))
                                 {
                                     PlayerPrefs.SetString("Compound_1", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[0]))
+                                else if (realSlot.Equals(teamPoint[0]))
                                 {
                                     PlayerPrefs.SetString("Team_1", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[1]))
+                                else if (realSlot.Equals(teamPoint[1]))
                                 {
                                     PlayerPrefs.SetString("Team_2", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[2]))
+                                else if (realSlot.Equals(teamPoint[2]))
                                 {
                                     PlayerPrefs.SetString("Team_3", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[3]))
+                                else if (realSlot.Equals(teamPoint[3]))
                                 {
                                     PlayerPrefs.SetString("Team_4", monsterItem.id);
                                 }
-                                StartCoroutine("WaitSecondTabspec",shijifeidaodeTransform);
+                                StartCoroutine("WaitSecondTabspec",realSlot);
                             }
                         }
 
@@ -1293,60 +1293,60 @@ namespace ZendaRa
                                 // The flight target is the first tab's button; the real slot is
                                 // returned by CheckNearestEmptySlot(0).
                                 slot = bagTabspecPoint[0];
-                                Transform shijifeidaodeTransform = CheckNearestEmptySlot(0);
+                                Transform realSlot = CheckNearestEmptySlot(0);
                                 flying = true;
                                 lerpPositionX = compoundPoint[2].position.x;
                                 lerpPositionY = compoundPoint[2].position.y;
                                 monsterItem.transform.DOScale(0f, 0.5f);
-                                if (shijifeidaodeTransform.Equals(bagPoint[0]))
+                                if (realSlot.Equals(bagPoint[0]))
                                 {
                                     PlayerPrefs.SetString("Bag_1", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[1]))
+                                else if (realSlot.Equals(bagPoint[1]))
                                 {
                                     PlayerPrefs.SetString("Bag_2", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[2]))
+                                else if (realSlot.Equals(bagPoint[2]))
                                 {
                                     PlayerPrefs.SetString("Bag_3", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[3]))
+                                else if (realSlot.Equals(bagPoint[3]))
                                 {
                                     PlayerPrefs.SetString("Bag_4", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[4]))
+                                else if (realSlot.Equals(bagPoint[4]))
                                 {
                                     PlayerPrefs.SetString("Bag_5", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(bagPoint[5]))
+                                else if (realSlot.Equals(bagPoint[5]))
                                 {
                                     PlayerPrefs.SetString("Bag_6", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(compoundPoint[0]))
+                                else if (realSlot.Equals(compoundPoint[0]))
                                 {
                                     PlayerPrefs.SetString("Compound_0", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(compoundPoint[1]))
+                                else if (realSlot.Equals(compoundPoint[1]))
                                 {
                                     PlayerPrefs.SetString("Compound_1", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[0]))
+                                else if (realSlot.Equals(teamPoint[0]))
                                 {
                                     PlayerPrefs.SetString("Team_1", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[1]))
+                                else if (realSlot.Equals(teamPoint[1]))
                                 {
                                     PlayerPrefs.SetString("Team_2", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[2]))
+                                else if (realSlot.Equals(teamPoint[2]))
                                 {
                                     PlayerPrefs.SetString("Team_3", monsterItem.id);
                                 }
-                                else if (shijifeidaodeTransform.Equals(teamPoint[3]))
+                                else if (realSlot.Equals(teamPoint[3]))
                                 {
                                     PlayerPrefs.SetString("Team_4", monsterItem.id);
                                 }
-                                StartCoroutine("WaitSecondTabspec",shijifeidaodeTransform);
+                                StartCoroutine("WaitSecondTabspec",realSlot);
                             }
                         }
                     }
@@ -1382,12 +1382,12 @@ namespace ZendaRa
         /// Completes a flight into the tab that is not open: the icon is parked under its real slot
         /// and deactivated, because that tab's contents are not shown.
         /// </summary>
-        IEnumerator WaitSecondTabspec(Transform yinggaifeidaodeTransform)
+        IEnumerator WaitSecondTabspec(Transform realSlot)
         {
             yield return new WaitForSeconds(0.5f);
             
-            monsterItem.selfTransform = yinggaifeidaodeTransform;
-            monsterItem.transform.SetParent(yinggaifeidaodeTransform);
+            monsterItem.selfTransform = realSlot;
+            monsterItem.transform.SetParent(realSlot);
             monsterItem.transform.localPosition = Vector3.zero;
             monsterItem.transform.localRotation = Quaternion.identity;
             monsterItem.transform.localScale = Vector3.one;
