@@ -227,7 +227,7 @@ public class MonsterItem : DragableGameObject
 									isTeamMoster = false;
 									isCompoundMonster = false;
 									isBagMonster = true;
-									inBagIndex = 0 + i + CompoundView.Instance.bagTapIndex * 6;
+									inBagIndex = i + CompoundView.Instance.bagTapIndex * 6;
 									bool dealNewCharacterFail=false;
 									if (isShopMoster) {
 										// A purchase costs a fixed 10 gold. The shop model id is

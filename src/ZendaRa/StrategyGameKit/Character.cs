@@ -638,8 +638,7 @@ namespace ZendaRa.StrategyGameKit
             SetVelocityX(0);
             SetVelocityY(0);
 
-            CharacterHurtBox hurtBox;
-            hurtBox  = gameObject.GetComponentInChildren<CharacterHurtBox>();
+            CharacterHurtBox hurtBox = gameObject.GetComponentInChildren<CharacterHurtBox>();
             if (hurtBox != null && hurtBox.GetComponent<Collider2D>() != null)
             {
                 hurtBox.GetComponent<Collider2D>().enabled = true;
